@@ -79,9 +79,8 @@ namespace LordaTo.Update.Client.Tests
 
         /// <summary>
         /// Runs a new Form1 on an STA thread and plays the steps one per timer tick. After a step that
-        /// returns true, the next one waits until one more dialog has been answered with OK, for 30 seconds
-        /// at most, the whole run included. Returns
-        /// the captions of the dialogs in the order they were shown.
+        /// returns true, the next one waits until one more dialog has been answered with OK (for 30
+        /// seconds at most, the whole run included). Returns the dialogs' captions in order.
         /// </summary>
         private static List<string> Run(params Func<Form1, bool>[] steps)
         {
