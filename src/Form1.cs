@@ -177,8 +177,11 @@ namespace LordaTo.Update.Client
                 GetDirList(backPath, backPath);
             }
             for (int i = 0, max = updateFileList.Count; i < max; i++) {
-                // Overwrites the current file with the backed-up copy.
-                File.Copy(backPath + updateFileList[i], sourcePath + updateFileList[i],true);
+                // Overwrites the current file with the backed-up copy; files the update added have
+                // none and stay as they are.
+                if (File.Exists(backPath + updateFileList[i])) {
+                    File.Copy(backPath + updateFileList[i], sourcePath + updateFileList[i],true);
+                }
             }
             this.Invoke(new MethodInvoker(() =>
             {

@@ -235,5 +235,18 @@ namespace LordaTo.Update.Client.Tests
             Assert.Equal("old a", Read(Path.Combine(root, "a.txt")));
             Assert.Equal("old b", Read(Path.Combine(root, "bin", "b.dll")));
         }
+
+        [Fact]
+        public void Restore_RightAfterAnUpdateThatAddedFiles_PutsTheBackupBack()
+        {
+            MakeRootAndPackage();
+            var enabled = false;
+            var captions = Run(SetRoot(root), Press("btn_update_run"), Press("btn_restore"), Check(form => enabled = ButtonsEnabled(form)));
+            Assert.Equal(new[] { "系统提升", "" }, captions);
+            Assert.Equal("old a", Read(Path.Combine(root, "a.txt")));
+            Assert.Equal("old b", Read(Path.Combine(root, "bin", "b.dll")));
+            Assert.Equal("new n", Read(Path.Combine(root, "newdir", "n.txt")));
+            Assert.True(enabled);
+        }
     }
 }
