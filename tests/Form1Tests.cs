@@ -56,11 +56,6 @@ namespace LordaTo.Update.Client.Tests
             return form.Controls[name];
         }
 
-        private static void Click(Form form, string name)
-        {
-            ((Button)Find(form, name)).PerformClick();
-        }
-
         private static Func<Form1, bool> SetRoot(string path)
         {
             return form => { Find(form, "txt_source_path").Text = path; return false; };
@@ -69,7 +64,7 @@ namespace LordaTo.Update.Client.Tests
         // Clicks a button that opens a dialog or starts a job that ends with a message.
         private static Func<Form1, bool> Press(string name)
         {
-            return form => { Click(form, name); return true; };
+            return form => { ((Button)Find(form, name)).PerformClick(); return true; };
         }
 
         private static Func<Form1, bool> Check(Action<Form1> check)
