@@ -56,11 +56,6 @@ namespace LordaTo.Update.Client.Tests
             return form.Controls[name];
         }
 
-        private static Func<Form1, bool> SetRoot(string path)
-        {
-            return form => { Find(form, "txt_source_path").Text = path; return false; };
-        }
-
         // Clicks a button that opens a dialog or starts a job that ends with a message.
         private static Func<Form1, bool> Press(string name)
         {
@@ -70,6 +65,11 @@ namespace LordaTo.Update.Client.Tests
         private static Func<Form1, bool> Check(Action<Form1> check)
         {
             return form => { check(form); return false; };
+        }
+
+        private static Func<Form1, bool> SetRoot(string path)
+        {
+            return Check(form => Find(form, "txt_source_path").Text = path);
         }
 
         /// <summary>
