@@ -69,48 +69,57 @@ namespace LordaTo.Update.Client
         private void UpdateRunThread()
         {
             ShowCaption("正在执行备份.....");
-            string sourcePath = txt_source_path.Text;
-            string updatePath = txt_update_path.Text;
-            // The backup folder is resolved against the current working directory, not the root or
-            // the package folder.
-            string backupPath = Path.GetFullPath(".") + @"\bak";
-            // Fills the lists with paths relative to the package root, each with a leading
-            // backslash, e.g. "D:\pkg\bin\a.dll" becomes "\bin\a.dll", so they can be appended to
-            // the root, backup or package folder.
-            GetDirList(updatePath, updatePath);
+            // A failed step ends the job with its error instead of the success message.
+            string message = "升级完成！";
+            try {
+                string sourcePath = (string)this.Invoke(new Func<string>(() => txt_source_path.Text));
+                string updatePath = (string)this.Invoke(new Func<string>(() => txt_update_path.Text));
+                // The backup folder is resolved against the current working directory, not the root or
+                // the package folder.
+                string backupPath = Path.GetFullPath(".") + @"\bak";
+                // Fills the lists with paths relative to the package root, each with a leading
+                // backslash, e.g. "D:\pkg\bin\a.dll" (or "E:\bin\a.dll" in the package "E:\") becomes
+                // "\bin\a.dll", so they can be appended to the root, backup or package folder. They are
+                // emptied first, so a package chosen before in this session leaves no entries behind.
+                updateFileList.Clear();
+                updateDirList.Clear();
+                GetDirList(updatePath, updatePath);
 
-            if (!Directory.Exists(backupPath)) {
-                Directory.CreateDirectory(backupPath);
-            }
+                if (!Directory.Exists(backupPath)) {
+                    Directory.CreateDirectory(backupPath);
+                }
 
-            // Backup folders are made only where the folder already exists under the root, since
-            // only existing files are backed up.
-            for (int i = 0, max = updateDirList.Count; i < max; i++) {
-                if (Directory.Exists(sourcePath + updateDirList[i])) {
-                    Directory.CreateDirectory(backupPath + updateDirList[i]);
+                // Backup folders are made only where the folder already exists under the root, since
+                // only existing files are backed up.
+                for (int i = 0, max = updateDirList.Count; i < max; i++) {
+                    if (Directory.Exists(sourcePath + updateDirList[i])) {
+                        Directory.CreateDirectory(backupPath + updateDirList[i]);
+                    }
                 }
-            }
-            for (int i = 0, max = updateFileList.Count; i < max; i++) {
-                // Files already present in the backup are skipped, so the first backup keeps the
-                // pre-update copy and a later run cannot overwrite it with files that were already
-                // updated.
-                if (File.Exists(sourcePath + updateFileList[i]) && !File.Exists(backupPath + updateFileList[i])) {
-                    File.Copy(sourcePath + updateFileList[i], backupPath + updateFileList[i]);
-                    ShowCaption("备份文件：" + sourcePath + updateFileList[i]);
+                for (int i = 0, max = updateFileList.Count; i < max; i++) {
+                    // Files already present in the backup are skipped, so the first backup keeps the
+                    // pre-update copy and a later run cannot overwrite it with files that were already
+                    // updated.
+                    if (File.Exists(sourcePath + updateFileList[i]) && !File.Exists(backupPath + updateFileList[i])) {
+                        File.Copy(sourcePath + updateFileList[i], backupPath + updateFileList[i]);
+                        ShowCaption("备份文件：" + sourcePath + updateFileList[i]);
+                    }
                 }
-            }
 
-            // File.Copy does not create folders, so every package folder must exist under the root
-            // before the files are copied.
-            for (int i = 0, max = updateDirList.Count; i < max; i++) {
-                if (!Directory.Exists(sourcePath + updateDirList[i])) {
-                    Directory.CreateDirectory(sourcePath + updateDirList[i]);
+                // File.Copy does not create folders, so every package folder must exist under the root
+                // before the files are copied.
+                for (int i = 0, max = updateDirList.Count; i < max; i++) {
+                    if (!Directory.Exists(sourcePath + updateDirList[i])) {
+                        Directory.CreateDirectory(sourcePath + updateDirList[i]);
+                    }
                 }
-            }
-            for (int i = 0, max = updateFileList.Count; i < max; i++) {
-                // Overwrites the installed file with the package copy.
-                File.Copy(updatePath + updateFileList[i], sourcePath + updateFileList[i],true);
-                ShowCaption("更新文件：" + updatePath + updateFileList[i]);
+                for (int i = 0, max = updateFileList.Count; i < max; i++) {
+                    // Overwrites the installed file with the package copy.
+                    File.Copy(updatePath + updateFileList[i], sourcePath + updateFileList[i],true);
+                    ShowCaption("更新文件：" + updatePath + updateFileList[i]);
+                }
+            } catch (Exception ex) {
+                message = "升级失败：" + ex.Message;
             }
             // Controls may only be changed on the UI thread, so re-enabling is marshalled through
             // Invoke.
@@ -122,7 +131,7 @@ namespace LordaTo.Update.Client
                 btn_update_select.Enabled = true;
             }));
             ShowCaption("");
-            MessageBox.Show("升级完成！", "系统提升");
+            MessageBox.Show(message, "系统提升");
         }
 
         /// <summary>
@@ -136,13 +145,13 @@ namespace LordaTo.Update.Client
             string[] files = Directory.GetFiles(dirPath);
             if (files.Length != 0) {
                 for (int i = 0, max = files.Length; i < max; i++) {
-                    updateFileList.Add(files[i].Replace(rootPath, ""));
+                    updateFileList.Add(files[i].Substring(rootPath.TrimEnd('\\').Length));
                 }
             }
             string[] dirs = Directory.GetDirectories(dirPath);
             if (dirs.Length != 0) {
                 for (int i = 0, max = dirs.Length; i < max; i++) {
-                    updateDirList.Add(dirs[i].Replace(rootPath, ""));
+                    updateDirList.Add(dirs[i].Substring(rootPath.TrimEnd('\\').Length));
                     GetDirList(dirs[i], rootPath);
                 }
             }
@@ -169,19 +178,24 @@ namespace LordaTo.Update.Client
         private void RestoreRunThread()
         {
             ShowCaption("正在执行还原.....");
-            string sourcePath = txt_source_path.Text;
-            string backPath = Path.GetFullPath(".") + @"\bak";
-            // Reuses the lists built by an update in this session; otherwise they are rebuilt from
-            // the backup folder so the relative paths come from its contents.
-            if (updateDirList.Count == 0 && updateFileList.Count == 0) {
-                GetDirList(backPath, backPath);
-            }
-            for (int i = 0, max = updateFileList.Count; i < max; i++) {
-                // Overwrites the current file with the backed-up copy; files the update added have
-                // none and stay as they are.
-                if (File.Exists(backPath + updateFileList[i])) {
-                    File.Copy(backPath + updateFileList[i], sourcePath + updateFileList[i],true);
+            string message = "升级完成！";
+            try {
+                string sourcePath = (string)this.Invoke(new Func<string>(() => txt_source_path.Text));
+                string backPath = Path.GetFullPath(".") + @"\bak";
+                // Reuses the lists built by an update in this session; otherwise they are rebuilt from
+                // the backup folder so the relative paths come from its contents.
+                if (updateDirList.Count == 0 && updateFileList.Count == 0) {
+                    GetDirList(backPath, backPath);
                 }
+                for (int i = 0, max = updateFileList.Count; i < max; i++) {
+                    // Overwrites the current file with the backed-up copy; files the update added have
+                    // none and stay as they are.
+                    if (File.Exists(backPath + updateFileList[i])) {
+                        File.Copy(backPath + updateFileList[i], sourcePath + updateFileList[i],true);
+                    }
+                }
+            } catch (Exception ex) {
+                message = "还原失败：" + ex.Message;
             }
             this.Invoke(new MethodInvoker(() =>
             {
@@ -191,7 +205,7 @@ namespace LordaTo.Update.Client
                 btn_update_select.Enabled = true;
             }));
             ShowCaption("");
-            MessageBox.Show("升级完成！");
+            MessageBox.Show(message);
         }
 
         /// <summary>

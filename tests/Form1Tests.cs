@@ -189,13 +189,20 @@ namespace LordaTo.Update.Client.Tests
                 Check(form => Find(form, "lb_msg").TextChanged += (s, e) => shown.Add(Find(form, "lb_msg").Text)),
                 Press("btn_update_run"),
                 Check(form => { enabled = ButtonsEnabled(form); backedUp = Directory.GetFiles(bak, "*", SearchOption.AllDirectories).Length; }),
-                Check(form => Write(Path.Combine(package, "a.txt"), "newer a")),
+                // The second update is from another package that lacks most of the first one's files.
+                Check(form =>
+                {
+                    Write(Path.Combine(dir, "update2", "a.txt"), "newer a");
+                    Write(Path.Combine(dir, "update2", "c.txt"), "new c");
+                    Find(form, "txt_update_path").Text = Path.Combine(dir, "update2");
+                }),
                 Press("btn_update_run"));
 
             Assert.Equal(new[] { "系统提升", "系统提升" }, captions);
             Assert.Equal("newer a", Read(Path.Combine(root, "a.txt")));
             Assert.Equal("new b", Read(Path.Combine(root, "bin", "b.dll")));
             Assert.Equal("new n", Read(Path.Combine(root, "newdir", "n.txt")));
+            Assert.Equal("new c", Read(Path.Combine(root, "c.txt")));
             Assert.Equal(2, backedUp);
             // The second update kept the first backup.
             Assert.Equal("old a", Read(Path.Combine(bak, "a.txt")));
@@ -205,6 +212,22 @@ namespace LordaTo.Update.Client.Tests
             Assert.Contains(shown, text => text.StartsWith("备份文件："));
             Assert.Contains(shown, text => text.StartsWith("更新文件："));
             Assert.Equal("", shown.Last());
+        }
+
+        [Fact]
+        public void Update_ThatCannotOverwriteAFile_EndsWithAMessageAndEnablesTheButtons()
+        {
+            MakeRootAndPackage();
+            // Backed up already, so only the copy over the root meets the lock.
+            Write(Path.Combine(bak, "a.txt"), "old a");
+            var enabled = false;
+            FileStream locked = null;
+            var captions = Run(SetRoot(root),
+                Check(form => locked = new FileStream(Path.Combine(root, "a.txt"), FileMode.Open, FileAccess.ReadWrite, FileShare.None)),
+                Press("btn_update_run"),
+                Check(form => { locked.Dispose(); enabled = ButtonsEnabled(form); }));
+            Assert.Equal(new[] { "系统提升" }, captions);
+            Assert.True(enabled);
         }
 
         [Fact]
@@ -224,8 +247,13 @@ namespace LordaTo.Update.Client.Tests
         public void Restore_FromAFreshFormPutsTheBackupBack()
         {
             MakeRootAndPackage();
+            var enabled = false;
+            // With no backup yet, restore ends with a message and enables the buttons again.
+            var withoutBackup = Run(SetRoot(root), Press("btn_restore"), Check(form => enabled = ButtonsEnabled(form)));
             Run(SetRoot(root), Press("btn_update_run"));
             var captions = Run(SetRoot(root), Press("btn_restore"));
+            Assert.Equal(new[] { "" }, withoutBackup);
+            Assert.True(enabled);
             Assert.Equal(new[] { "" }, captions);
             Assert.Equal("old a", Read(Path.Combine(root, "a.txt")));
             Assert.Equal("old b", Read(Path.Combine(root, "bin", "b.dll")));
